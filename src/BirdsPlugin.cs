@@ -48,6 +48,9 @@ namespace Birds
         private Sprite mySprite;
         private SpriteRenderer sr;
         private static ConfigEntry<Toggle> _serverConfigLocked = null!;
+        // Held for the plug-in's lifetime: a watcher that nothing references is garbage collected
+        // and stops raising events, which would end the reloading of hand edits.
+        private FileSystemWatcher? _watcher;
 
         /// <summary>
         /// Stored by name in the config file. The explicit values keep Off equal to 0, the enum's
@@ -696,6 +699,7 @@ namespace Birds
             // config's change handlers can touch game objects.
             watcher.SynchronizingObject = ThreadingHelper.SynchronizingObject;
             watcher.EnableRaisingEvents = true;
+            _watcher = watcher;
         }
 
         private void ReadConfigValues(object sender, FileSystemEventArgs e)
