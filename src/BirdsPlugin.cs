@@ -133,7 +133,7 @@ namespace Birds
             // SpawnChance is a percentage per spawn check. Example: checking every 2500 with a 10
             // percent chance gives, on average, one success in ten checks. Maximum 1 then stops a
             // second one from appearing nearby while one is alive.
-            CreatureManager.Creature owlboss = new("prey", "GiantHornedOwl_miratix", "assets")
+            CreatureManager.Creature giantHornedOwl = new("prey", "GiantHornedOwl_miratix", "assets")
             {
                 CanBeTamed = true,
                 FoodItems = "TrophyFenring",
@@ -155,21 +155,21 @@ namespace Birds
                 Maximum = 1,
             };
 
-            owlboss.Localize().English("Giant Horned Owl");
-            owlboss.Localize().Korean("대왕뿔올빼미");
-            owlboss.Localize().Spanish("El Owl Grande");
+            giantHornedOwl.Localize().English("Giant Horned Owl");
+            giantHornedOwl.Localize().Korean("대왕뿔올빼미");
+            giantHornedOwl.Localize().Spanish("El Owl Grande");
 
             // Indexing Drops by an item name creates that drop entry. DropChance is a percentage,
             // so 100 means the drop always rolls an amount from the range.
-            owlboss.Drops["Feathers"].Amount = new CreatureManager.Range(5, 8);
-            owlboss.Drops["Feathers"].DropChance = 100;
-            owlboss.Drops["BirdMeatLarge_miratix"].Amount = new CreatureManager.Range(2, 3);
-            owlboss.Drops["BirdMeatLarge_miratix"].DropChance = 100;
+            giantHornedOwl.Drops["Feathers"].Amount = new CreatureManager.Range(5, 8);
+            giantHornedOwl.Drops["Feathers"].DropChance = 100;
+            giantHornedOwl.Drops["BirdMeatLarge_miratix"].Amount = new CreatureManager.Range(2, 3);
+            giantHornedOwl.Drops["BirdMeatLarge_miratix"].DropChance = 100;
 
 
             // The tern is the only creature with a negative altitude range (-1000 to -5), which
             // restricts it to spots below sea level, that is over water in the Ocean biome.
-            CreatureManager.Creature turn = new("prey", "ArcticTern_miratix","assets")
+            CreatureManager.Creature tern = new("prey", "ArcticTern_miratix","assets")
             {
                 ConfigurationEnabled = true,
                 CanBeTamed = true,
@@ -186,17 +186,17 @@ namespace Birds
                 Maximum = 1,
                 SpecificSpawnTime = CreatureManager.SpawnTime.Always,
             };
-            turn.Localize().English("Arctic Tern");
-            turn.Localize().Korean("북극제비갈매기");
-            turn.Localize().Spanish("Gaviota ártica");
+            tern.Localize().English("Arctic Tern");
+            tern.Localize().Korean("북극제비갈매기");
+            tern.Localize().Spanish("Gaviota ártica");
             
-            turn.Drops["Feathers"].Amount = new CreatureManager.Range(1, 4);
-            turn.Drops["Feathers"].DropChance = 100;
-            turn.Drops["BirdMeatSmall_miratix"].Amount = new CreatureManager.Range(1, 2);
+            tern.Drops["Feathers"].Amount = new CreatureManager.Range(1, 4);
+            tern.Drops["Feathers"].DropChance = 100;
+            tern.Drops["BirdMeatSmall_miratix"].Amount = new CreatureManager.Range(1, 2);
             // With a Range(1, 2) and chance 100, every tern yields one or two small meat on death.
-            turn.Drops["BirdMeatSmall_miratix"].DropChance = 100;
+            tern.Drops["BirdMeatSmall_miratix"].DropChance = 100;
 
-            CreatureManager.Creature boss = new("prey", "BossEagle_miratix", "assets")
+            CreatureManager.Creature bossEagle = new("prey", "BossEagle_miratix", "assets")
             {
                 CanBeTamed = true,
                 FoodItems = "TrophyLox",
@@ -217,14 +217,14 @@ namespace Birds
                 AttackImmediately = false,
                 Maximum = 1,
             };
-            boss.Localize().English("Roc");
-            boss.Localize().Korean("로크");
-            boss.Localize().Spanish("La Roca");
+            bossEagle.Localize().English("Roc");
+            bossEagle.Localize().Korean("로크");
+            bossEagle.Localize().Spanish("La Roca");
 
-            boss.Drops["Feathers"].Amount = new CreatureManager.Range(5, 8);
-            boss.Drops["Feathers"].DropChance = 100;
-            boss.Drops["BirdMeatLarge_miratix"].Amount = new CreatureManager.Range(1, 2);
-            boss.Drops["BirdMeatLarge_miratix"].DropChance = 100;
+            bossEagle.Drops["Feathers"].Amount = new CreatureManager.Range(5, 8);
+            bossEagle.Drops["Feathers"].DropChance = 100;
+            bossEagle.Drops["BirdMeatLarge_miratix"].Amount = new CreatureManager.Range(1, 2);
+            bossEagle.Drops["BirdMeatLarge_miratix"].DropChance = 100;
 
 
             CreatureManager.Creature eagle = new("prey", "GoldenEagle_miratix", "assets")
@@ -443,7 +443,7 @@ namespace Birds
             robin.Drops["BirdMeatSmall_miratix"].Amount = new CreatureManager.Range(1, 2);
             robin.Drops["BirdMeatSmall_miratix"].DropChance = 50;
 
-            CreatureManager.Creature yellow = new("prey", "YellowFinch_miratix", "assets")
+            CreatureManager.Creature yellowFinch = new("prey", "YellowFinch_miratix", "assets")
             {
                 ConfigurationEnabled = true,
                 CanSpawn = true,
@@ -463,14 +463,14 @@ namespace Birds
                 AttackImmediately = false,
                 Maximum = 1
             };
-            yellow.Localize().English("Yellow Finch");
-            yellow.Localize().Korean("노란 핀치");
-            yellow.Localize().Spanish("Pinzón Amarillo");
+            yellowFinch.Localize().English("Yellow Finch");
+            yellowFinch.Localize().Korean("노란 핀치");
+            yellowFinch.Localize().Spanish("Pinzón Amarillo");
 
-            yellow.Drops["Feathers"].Amount = new CreatureManager.Range(2, 4);
-            yellow.Drops["Feathers"].DropChance = 100;
-            yellow.Drops["BirdMeatSmall_miratix"].Amount = new CreatureManager.Range(2, 4);
-            yellow.Drops["BirdMeatSmall_miratix"].DropChance = 100;
+            yellowFinch.Drops["Feathers"].Amount = new CreatureManager.Range(2, 4);
+            yellowFinch.Drops["Feathers"].DropChance = 100;
+            yellowFinch.Drops["BirdMeatSmall_miratix"].Amount = new CreatureManager.Range(2, 4);
+            yellowFinch.Drops["BirdMeatSmall_miratix"].DropChance = 100;
 
 
             Item featherRobin = new("prey", "FeatherRobin_miratix", "assets");
