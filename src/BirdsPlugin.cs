@@ -112,23 +112,23 @@ namespace Birds
             // Custom status effects are registered by prefab name from the same bundle; the items
             // that apply them refer to them by that name.
             StatusEffectManager.CustomSE BirdShit = new("prey", "BirdShit", "assets");
-            StatusEffectManager.CustomSE AspectLW = new("prey", "Lightweight", "assets");
+            StatusEffectManager.CustomSE Lightweight = new("prey", "Lightweight", "assets");
 
             // Sound and visual effect prefabs are registered by name so they can be found at
             // runtime. The names must match the bundle's prefabs exactly, including
             // "sfx_Duck_alerty".
-            GameObject alertDuck = RegisterPrefab("prey", "sfx_build_hammer_wood_miratix_birds", "assets");
-            GameObject poof = RegisterPrefab("prey", "sfx_wood_destroyed_miratix_birds", "assets");
-            GameObject pofpof = RegisterPrefab("prey", "vfx_Place_workbench_miratix_birds", "assets");
-            GameObject blujee = RegisterPrefab("prey", "sfx_BlueJay_alert", "assets");
-            GameObject beeru = RegisterPrefab("prey", "sfx_Cardinal_alert", "assets");
-            GameObject quack = RegisterPrefab("prey", "sfx_Duck_alerty", "assets");
-            GameObject robinny = RegisterPrefab("prey", "sfx_Robin_alert", "assets");
-            GameObject fink = RegisterPrefab("prey", "sfx_Finch_alert", "assets");
-            GameObject fek = RegisterPrefab("prey", "sfx_Finch_alert1", "assets");
-            GameObject oulll = RegisterPrefab("prey", "sfx_Owl_alert", "assets");
-            GameObject earaaa = RegisterPrefab("prey", "sfx_Eagle_alert", "assets");
-            GameObject kirk = RegisterPrefab("prey", "sfx_Tern", "assets");
+            GameObject buildHammerSound = RegisterPrefab("prey", "sfx_build_hammer_wood_miratix_birds", "assets");
+            GameObject woodDestroyedSound = RegisterPrefab("prey", "sfx_wood_destroyed_miratix_birds", "assets");
+            GameObject placeWorkbenchEffect = RegisterPrefab("prey", "vfx_Place_workbench_miratix_birds", "assets");
+            GameObject blueJayAlert = RegisterPrefab("prey", "sfx_BlueJay_alert", "assets");
+            GameObject cardinalAlert = RegisterPrefab("prey", "sfx_Cardinal_alert", "assets");
+            GameObject duckAlert = RegisterPrefab("prey", "sfx_Duck_alerty", "assets");
+            GameObject robinAlert = RegisterPrefab("prey", "sfx_Robin_alert", "assets");
+            GameObject finchAlert = RegisterPrefab("prey", "sfx_Finch_alert", "assets");
+            GameObject finchAlert1 = RegisterPrefab("prey", "sfx_Finch_alert1", "assets");
+            GameObject owlAlert = RegisterPrefab("prey", "sfx_Owl_alert", "assets");
+            GameObject eagleAlert = RegisterPrefab("prey", "sfx_Eagle_alert", "assets");
+            GameObject ternSound = RegisterPrefab("prey", "sfx_Tern", "assets");
             
             // SpawnChance is a percentage per spawn check. Example: checking every 2500 with a 10
             // percent chance gives, on average, one success in ten checks. Maximum 1 then stops a
