@@ -583,12 +583,12 @@ namespace Birds
             TrophyOwl.Description.English("A severed head of a dangerous predator");
             TrophyOwl.DropsFrom.Add("HornedOwl_miratix", 100f, 1, 1);
 
-            // This trophy's prefab name is "TrophyGiantOwl_miratix"; any recipe that should use
-            // it must reference that name, not the variable name.
-            Item TrophyOwlBig = new("prey", "TrophyGiantOwl_miratix", "assets");
-            TrophyOwlBig.Name.English("Giant Horned Owl Trophy");
-            TrophyOwlBig.Description.English("A severed head of a massive dangerous predator");
-            TrophyOwlBig.DropsFrom.Add("GiantHornedOwl_miratix", 100f, 1, 1);
+            // Any recipe that should use this trophy must reference its prefab name,
+            // "TrophyGiantOwl_miratix".
+            Item TrophyGiantOwl = new("prey", "TrophyGiantOwl_miratix", "assets");
+            TrophyGiantOwl.Name.English("Giant Horned Owl Trophy");
+            TrophyGiantOwl.Description.English("A severed head of a massive dangerous predator");
+            TrophyGiantOwl.DropsFrom.Add("GiantHornedOwl_miratix", 100f, 1, 1);
 
             Item TrophyRoc = new("prey", "TrophyRoc_miratix", "assets");
             TrophyRoc.Name.English("Roc Trophy");
@@ -610,12 +610,11 @@ namespace Birds
             BirdMeatLarge.Name.English("Large Bird Meat");
             BirdMeatLarge.Description.English("A large hunk of bird meat");
 
-            // The variable name says Small, but the prefab is "BirdMeatFrozen_miratix" and it
-            // drops only from the Giant Horned Owl, one or two on every kill.
-            Item BirdMeatSmallCold = new("prey", "BirdMeatFrozen_miratix","assets");
-            BirdMeatSmallCold.Name.English("Frozen Meat");
-            BirdMeatSmallCold.Description.English("A large hunk of frozen bird meat, try it!");
-            BirdMeatSmallCold.DropsFrom.Add("GiantHornedOwl_miratix", 100f, 1, 2);
+            // The frozen meat drops only from the Giant Horned Owl, one or two on every kill.
+            Item BirdMeatFrozen = new("prey", "BirdMeatFrozen_miratix","assets");
+            BirdMeatFrozen.Name.English("Frozen Meat");
+            BirdMeatFrozen.Description.English("A large hunk of frozen bird meat, try it!");
+            BirdMeatFrozen.DropsFrom.Add("GiantHornedOwl_miratix", 100f, 1, 2);
 
             Item BirdMeatLargeCooked = new("prey", "BirdMeatLargeCooked_miratix","assets");
             BirdMeatLargeCooked.Name.English("Large Cooked Bird Meat");
