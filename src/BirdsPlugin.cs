@@ -668,8 +668,7 @@ namespace Birds
 
             // Harmony patches are applied after every registration, so the SetupLanguage
             // replacement only becomes active once all names above are declared.
-            Assembly assembly = Assembly.GetExecutingAssembly();
-            _harmony.PatchAll(assembly);
+            _harmony.PatchAll(Assembly.GetExecutingAssembly());
             // The watcher starts last, after all entries are bound, so a reload never runs against
             // a half-built config.
             SetupWatcher();
@@ -730,9 +729,9 @@ namespace Birds
         /// </summary>
         [HarmonyPatch(typeof(Localization), "SetupLanguage")]
         [HarmonyPriority(int.MaxValue - 1)]
-        public static class Local_rekt_birds
+        public static class SetupLanguagePatch
         {
-        	[HarmonyPrefix]
+            [HarmonyPrefix]
             public static bool Prefix(Localization __instance, string language)
             {
                 for (int index = 0; index < Localization.m_localizationSettings.Localizations.Count; ++index)
